@@ -5,6 +5,15 @@ set -e
 cd "$(dirname "$0")"
 packages="mono-devel libmono-system-windows-forms4.0-cil ca-certificates-mono xvfb xauth gnome-keyring libsecret-1-0 dbus-x11 openssl"
 dpkg -s $packages >/dev/null 2>&1 || { apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y $packages; }
+# MSAL keeps the token cache in the Secret Service keyring on Linux: the tests and the program run in a
+# D-Bus session of their own with an unlocked gnome-keyring.
+if [ -z "$SECURITY_DBUS_SESSION" ]
+then
+    SECURITY_DBUS_SESSION=1 exec dbus-run-session -- bash "$0" "$@"
+fi
+echo -n security | gnome-keyring-daemon --unlock --components=secrets >/dev/null 2>&1
+# The application (client) and directory (tenant) IDs, unless set already.
+export ClientId=${ClientId:-3f6c2a9e-5b1d-4c8e-9a7f-2d4b6e8c0a11} Tenant=${Tenant:-7a1e4c2b-9d3f-4e6a-8b5c-1f2e3d4c5b6a}
 case "$1" in
 test)
     xvfb-run -a dotnet test tests

@@ -2,6 +2,7 @@ using Microsoft.Identity.Client;
 using Microsoft.Identity.Client.Extensions.Msal;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using static System.Environment;
@@ -200,7 +201,13 @@ namespace SelroVel.Identity.Client.Desktop
                     // Every instance on this Windows user profile shares the same cache file, so a
                     // sign-in made by one is seen by the next.
                     var cachePath = GetFolderPath(SpecialFolder.LocalApplicationData) + @"\SelroVel\msalcache";
-                    var storageProperties = new StorageCreationPropertiesBuilder("Token_Cache", cachePath).Build();
+                    // On Linux the cache is kept in the Secret Service keyring; Windows ignores these
+                    // properties and keeps its DPAPI-protected file.
+                    var storageProperties = new StorageCreationPropertiesBuilder("Token_Cache", cachePath)
+                        .WithLinuxKeyring("com.selrovel.identity.tokencache", MsalCacheHelper.LinuxKeyRingDefaultCollection,
+                            "SelroVel MSAL token cache", new KeyValuePair<string, string>("Product", "SelroVel"),
+                            new KeyValuePair<string, string>("Cache", "msalcache"))
+                        .Build();
                     // The null is cast to TraceSource to pick the overload that takes a trace
                     // source, with no tracing.
                     var msalCacheHelper = await MsalCacheHelper.CreateAsync(storageProperties, (TraceSource)null);
