@@ -1,10 +1,9 @@
 #!/bin/bash
-# Builds Security, then runs its tests (run.sh test) or its program (run.sh start) under Mono.
-# Run as root: the first run installs the Debian packages that the build, the tests and the program need.
+# Builds Security, then runs its tests (run.sh test) or its program (run.sh start [userName]) under Mono,
+# against the Entra ID and Graph stand-in. Run as root: stubs/setup.sh sets the machine up first.
 set -e
 cd "$(dirname "$0")"
-packages="mono-devel libmono-system-windows-forms4.0-cil ca-certificates-mono xvfb xauth gnome-keyring libsecret-1-0 dbus-x11 openssl"
-dpkg -s $packages >/dev/null 2>&1 || { apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y $packages; }
+bash stubs/setup.sh
 # MSAL keeps the token cache in the Secret Service keyring on Linux: the tests and the program run in a
 # D-Bus session of their own with an unlocked gnome-keyring.
 if [ -z "$SECURITY_DBUS_SESSION" ]
@@ -20,6 +19,14 @@ test)
     ;;
 start)
     dotnet build 001_runjadesso
+    dotnet build stubs/SignIn
+    # The sign-in stand-in signs on the user named (else the first in users.json) as the sign-in window
+    # would on Windows; Logon then finds that account in the token cache.
+    read -r user password < <(python3 -c 'import json, sys
+users = json.load(open("stubs/EntraId/users.json"))
+name = (sys.argv[1] or users[0]["userName"]).lower()
+print(*next((u["userName"], u["password"]) for u in users if u["userName"].lower() == name))' "$2")
+    mono stubs/SignIn/bin/Debug/net48/SignIn.exe "$user" "$password"
     # Without a display of its own, the form opens on a virtual one (DISPLAY=:99 to see or click it).
     if [ -z "$DISPLAY" ]
     then
@@ -30,7 +37,7 @@ start)
     exec mono 001_runjadesso/bin/Debug/net48/run_jade_sso.exe
     ;;
 *)
-    echo "usage: run.sh test | start" >&2
+    echo "usage: run.sh test | start [userName]" >&2
     exit 2
     ;;
 esac
