@@ -1,4 +1,3 @@
-using System;
 using SelroVel.Identity.Client.Desktop;
 using Xunit;
 
@@ -6,18 +5,30 @@ namespace Security.Tests
 {
     public class AuthenticatorTests
     {
-        private readonly JadeSsoAuthenticator _authenticator =
-            new JadeSsoAuthenticator(Environment.GetEnvironmentVariable("ClientId"), Environment.GetEnvironmentVariable("Tenant"));
-
         [Fact]
         public void LogoffWithNoAccountSucceeds()
         {
-            // A first Logoff removes any account that another test left; the second meets an empty cache.
-            _authenticator.Logoff();
-            Assert.True(_authenticator.Logoff());
-            _authenticator.GetLastError(out string error, out string errorDetail);
+            var authenticator = new JadeSsoAuthenticator(Session.ClientId, Session.Tenant);
+            // The first Logoff removes the account that another test left; the second meets an empty cache.
+            authenticator.Logoff();
+            Assert.True(authenticator.Logoff());
+            authenticator.GetLastError(out string error, out string errorDetail);
             Assert.Equal(string.Empty, error);
             Assert.Equal(string.Empty, errorDetail);
+        }
+
+        [Fact]
+        public void GetMoreNamesNeedsLogonAndAllowsNoSamName()
+        {
+            var authenticator = new JadeSsoAuthenticator(Session.ClientId, Session.Tenant);
+            Assert.False(authenticator.GetMoreNames(out string _, out string _));
+            authenticator.GetLastError(out string error, out string _);
+            Assert.Equal("Not logged on", error);
+
+            authenticator = Session.Logon(Session.CloudOnlyUser, "Cloud-Pass-2", out string _);
+            Assert.True(authenticator.GetMoreNames(out string displayName, out string samName));
+            Assert.Equal("Cloud Only", displayName);
+            Assert.Null(samName);
         }
     }
 }
