@@ -1,5 +1,4 @@
-using System;
-using System.Text;
+using Microsoft.IdentityModel.Tokens;
 using SelroVel.Identity.Client.Desktop;
 using Xunit;
 
@@ -20,19 +19,11 @@ namespace Security.Tests
 
             // The same signature over a payload that names the other user.
             var parts = token.Split('.');
-            var payload = Encoding.UTF8.GetString(Convert.FromBase64String(Base64(parts[1])));
-            parts[1] = Convert.ToBase64String(Encoding.UTF8.GetBytes(payload.Replace(Session.User, Session.CloudOnlyUser)))
-                .TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            parts[1] = Base64UrlEncoder.Encode(Base64UrlEncoder.Decode(parts[1]).Replace(Session.User, Session.CloudOnlyUser));
             Assert.False(validator.ValidateUser(Session.CloudOnlyUser, string.Join(".", parts)));
             validator.GetLastError(out error, out errorDetail);
             Assert.Equal("Validation failed", error);
             Assert.Contains("SecurityTokenInvalidSignatureException", errorDetail);
-        }
-
-        private static string Base64(string base64Url)
-        {
-            var base64 = base64Url.Replace('-', '+').Replace('_', '/');
-            return base64.PadRight(base64.Length + (4 - base64.Length % 4) % 4, '=');
         }
     }
 }
