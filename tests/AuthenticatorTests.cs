@@ -6,11 +6,16 @@ namespace Security.Tests
     public class AuthenticatorTests
     {
         [Fact]
-        public void LogoffWithNoAccountSucceeds()
+        public void LogoffRemovesEveryAccount()
         {
+            // Two users signed on over time, with no Logoff between them.
+            Session.SignIn(Session.User, "Adele-Pass-1");
+            Assert.Equal(0, global::SignIn.Program.Main(new[] { Session.CloudOnlyUser, "Cloud-Pass-2" }));
             var authenticator = new JadeSsoAuthenticator(Session.ClientId, Session.Tenant);
-            // The first Logoff removes the account that another test left; the second meets an empty cache.
-            authenticator.Logoff();
+            Assert.True(authenticator.Logoff());
+            // No account is left for a silent Logon; the interactive one can't open here.
+            Assert.False(authenticator.Logon(out string _, out string _));
+            // A Logoff with no account left succeeds too.
             Assert.True(authenticator.Logoff());
             authenticator.GetLastError(out string error, out string errorDetail);
             Assert.Equal(string.Empty, error);

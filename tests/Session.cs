@@ -19,7 +19,7 @@ namespace Security.Tests
 
         /// <summary>
         /// Signs the user on through the sign-in stand-in, as run.sh start does. The Logoff first
-        /// removes the one account that an earlier sign-on left, so Logon finds this one.
+        /// removes the accounts that earlier sign-ons left, so Logon finds this one.
         /// </summary>
         public static void SignIn(string userName, string password)
         {

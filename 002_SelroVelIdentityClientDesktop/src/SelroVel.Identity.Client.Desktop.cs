@@ -165,10 +165,9 @@ namespace SelroVel.Identity.Client.Desktop
             {
                 try
                 {
-                    // Only the first cached account is removed, because the loop stops after one
-                    // attempt whether it succeeds or fails.
+                    // Every cached account is removed, so that no later Logon is signed in silently
+                    // as an account that an earlier sign-in left. The loop stops at the first failure.
                     await _clientApp.RemoveAsync(account);
-                    break;
                 }
                 catch (Exception ex)
                 {
@@ -272,11 +271,18 @@ namespace SelroVel.Identity.Client.Desktop
 
         private static async Task<string> GetHttpContentWithToken(string url, string token)
         {
-            var httpClient = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Get, url);
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            var response = await httpClient.SendAsync(request);
-            return await response.Content.ReadAsStringAsync();
+            using (var httpClient = new HttpClient())
+            using (var request = new HttpRequestMessage(HttpMethod.Get, url))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                using (var response = await httpClient.SendAsync(request))
+                {
+                    // An error status from Graph (a rejected or expired token, or throttling) throws,
+                    // so GetMoreNames fails rather than reading the error body as the user.
+                    response.EnsureSuccessStatusCode();
+                    return await response.Content.ReadAsStringAsync();
+                }
+            }
         }
     }
 
