@@ -18,7 +18,7 @@ test)
     xvfb-run -a dotnet test tests
     ;;
 start)
-    dotnet build 001_runjadesso
+    dotnet build run_jade_sso
     dotnet build stubs/SignIn
     # The sign-in stand-in signs on the user named (else the first in users.json) as the sign-in window
     # would on Windows; Logon then finds that account in the token cache.
@@ -34,7 +34,7 @@ print(*next((u["userName"], u["password"]) for u in users if u["userName"].lower
         export DISPLAY=:99
         sleep 2
     fi
-    exec mono 001_runjadesso/bin/Debug/net48/run_jade_sso.exe
+    exec mono run_jade_sso/bin/Debug/net48/run_jade_sso.exe
     ;;
 *)
     echo "usage: run.sh test | start [userName]" >&2
