@@ -59,24 +59,24 @@ namespace SelroVel.Identity.Client.Desktop
             "authenticated by Entra ID. The token will be locally cached (potentially with an expiry time)\n" +
             "If this fails, the description of the condition or problem may be retrieved by calling GetLastError()\n"
             )]
-        public bool Logon(out string userCode, out string token)
+        public bool Logon(out string userName, out string token)
         {
             // Cleared first so that a failed Logon leaves GetMoreNames reporting "Not logged on"
             // instead of using an earlier result.
             _authenticationResult = null;
             // The async work runs on a thread-pool thread before blocking. This stops a UI
             // synchronization context from deadlocking the wait.
-            var ao = Task.Run(() => LogonAsync()).GetAwaiter().GetResult();
+            var authResult = Task.Run(() => LogonAsync()).GetAwaiter().GetResult();
             // Success needs both an account and an ID token. Otherwise both outputs are null and
             // false is returned.
-            if (ao?.Account != null && ao.IdToken != null)
+            if (authResult?.Account != null && authResult.IdToken != null)
             {
-                _authenticationResult = ao;
-                userCode = ao.Account.Username;
-                token = ao.IdToken;
+                _authenticationResult = authResult;
+                userName = authResult.Account.Username;
+                token = authResult.IdToken;
                 return true;
             }
-            userCode = null;
+            userName = null;
             token = null;
             return false;
         }
@@ -341,8 +341,8 @@ namespace SelroVel.Identity.Client.Desktop
             };
             try
             {
-                var discoveryHandler = new JwtSecurityTokenHandler();
-                discoveryHandler.ValidateToken(token, validationParameters, out var validatedToken);
+                var tokenHandler = new JwtSecurityTokenHandler();
+                tokenHandler.ValidateToken(token, validationParameters, out var validatedToken);
                 // The token's signature and lifetime are checked first. The user check then
                 // compares the claim against the username that Logon returned from the same
                 // sign-in.

@@ -85,8 +85,8 @@ namespace run_jade_sso
                 returnValue.Text = null;
 
                 // Before any logon, or after logoff, both arguments are null.
-                bool logoffResult = jadeSsoValidator.ValidateUser(Program.UserName, Program.Token);
-                returnValue.Text = logoffResult.ToString();
+                bool validateResult = jadeSsoValidator.ValidateUser(Program.UserName, Program.Token);
+                returnValue.Text = validateResult.ToString();
 
                 jadeSsoValidator.GetLastError(out String errorMessage, out String errorDetail);
                 lastError.Text = errorMessage;
