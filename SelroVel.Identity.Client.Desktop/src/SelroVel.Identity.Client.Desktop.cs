@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Diagnostics;
 using static System.Environment;
 using System.Globalization;
 using System.Linq;
@@ -207,9 +206,7 @@ namespace SelroVel.Identity.Client.Desktop
                             "SelroVel MSAL token cache", new KeyValuePair<string, string>("Product", "SelroVel"),
                             new KeyValuePair<string, string>("Cache", "msalcache"))
                         .Build();
-                    // The null is cast to TraceSource to pick the overload that takes a trace
-                    // source, with no tracing.
-                    var msalCacheHelper = await MsalCacheHelper.CreateAsync(storageProperties, (TraceSource)null);
+                    var msalCacheHelper = await MsalCacheHelper.CreateAsync(storageProperties);
                     msalCacheHelper.RegisterCache(_clientApp.UserTokenCache);
                 }
             }
